@@ -229,7 +229,7 @@ namespace BelreLio
           return;
         }
 
-        if (!Settings.ReadXml(fileName) || Settings.CurrentProgram == DTProgram.dtUnknown)
+        if (!Settings.ReadXml(fileName) || Settings.CurrentProgram == DTProgram.dtNone)
         {
           MessageBox.Show("Unknown DipTrace program type.", Text);
           Close();
@@ -388,6 +388,10 @@ namespace BelreLio
       {
         shape.DotSizeAsLineWidth = _dotSizeAsLineWidth;
       }
+      foreach (var shape in _currProgram.ArrowShapes)
+      {
+        shape.DotSizeAsLineWidth = _dotSizeAsLineWidth;
+      }
       foreach (var shape in _currProgram.RectShapes)
       {
         shape.DotSizeAsLineWidth = _dotSizeAsLineWidth;
@@ -414,6 +418,10 @@ namespace BelreLio
         shape.AdjustDashSize = _adjustDashSize;
       }
       foreach (var shape in _currProgram.ArcShapes)
+      {
+        shape.AdjustDashSize = _adjustDashSize;
+      }
+      foreach (var shape in _currProgram.ArrowShapes)
       {
         shape.AdjustDashSize = _adjustDashSize;
       }

@@ -401,7 +401,7 @@ namespace BelreLio.Programs
                 selected.Value = "Y";
                 groupEl.Attributes.Append(selected);
 
-                ShapeBoundingBox bbox = new();
+                ShapeBoundingBox bbox = shapes[0].BoundingBox();
                 foreach (ShapeBase shape in shapes)
                 {
                     bbox.Merge(shape.BoundingBox());

@@ -437,7 +437,7 @@ public class ProgramPattEdit : ProgramBase
 
             // The group anchor is the centre of the merged bounding boxes of all its segments,
             // written in program units.
-            ShapeBoundingBox groupBB = new ShapeBoundingBox();
+            ShapeBoundingBox groupBB = shapes[0].BoundingBox();
 
             foreach (ShapeBase shape in shapes)
             {
