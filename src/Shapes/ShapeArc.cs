@@ -88,11 +88,9 @@ namespace BelreLio.Shapes
         /// <summary>
         /// The point at distance s along the arc from its start.
         /// </summary>
-        private PointD At(double s)
-        {
-            double angle = startAngle + Math.Sign(sweep) * s / radius;
-            return new PointD(centre.X + radius * Math.Cos(angle), centre.Y + radius * Math.Sin(angle));
-        }
+        private PointD At(double s) => OnCircle(startAngle + Math.Sign(sweep) * s / radius);
+        private PointD OnCircle(double angle) =>
+            new PointD(centre.X + radius * Math.Cos(angle), centre.Y + radius * Math.Sin(angle));
         private ShapeArc Piece(List<PointD> points) => new ShapeArc(
             DotSizeAsLineWidth,
             AdjustDashSize,
@@ -212,10 +210,7 @@ namespace BelreLio.Shapes
                 double angle = 0.5 * Math.PI * k;
                 double passed = sweep > 0.0 ? Anticlockwise(startAngle, angle) : Anticlockwise(angle, startAngle);
                 if (passed <= Math.Abs(sweep))
-                {
-                    PointD p = new PointD(centre.X + radius * Math.Cos(angle), centre.Y + radius * Math.Sin(angle));
-                    box.Merge(new ShapeBoundingBox(p, p));
-                }
+                    box.Merge(new ShapeBoundingBox(OnCircle(angle), OnCircle(angle)));
             }
             return box;
         }
