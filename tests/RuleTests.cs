@@ -72,6 +72,20 @@ namespace DashLine.Tests
     }
 
     [Theory]
+    // Three whole periods, dashed and dot-dashed: the last dash runs on to the head, the last dot is left out.
+    [InlineData(9, -1, "0,0 0,2|0,3 0,5|0,6 0,9")]
+    [InlineData(9, 0.4, "0,0 0,2|0,2.3 0,2.7|0,3 0,5|0,5.3 0,5.7|0,6 0,9")]
+    // Shorter than a period: the one dash is the whole arrow.
+    [InlineData(2.5, -1, "0,0 0,2.5")]
+    public void ArrowPieceEndsAtTheHead(double length, double dot, string expected)
+    {
+      var arrow = new ShapeArrow(false, false, false, "", -1, 0.25, [ new PointD(0, 0), new PointD(0, length) ]);
+      List<ShapeBase> pieces = dot < 0 ? arrow.Dash(2.0, 1.0) : arrow.DashDot(2.0, 1.0, dot);
+      Assert.Equal(expected, string.Join("|", pieces.Select(Host.Text)));
+      Assert.IsType<ShapeArrow>(pieces[pieces.Count - 1]);
+    }
+
+    [Theory]
     // A quarter of radius 5 anticlockwise and clockwise, a circle of diameter 6 and a half circle.
     [InlineData(new double[] { 5, 0, 3.5355339, 3.5355339, 0, 5 }, 0, 0, 5, 1)]
     [InlineData(new double[] { 0, 5, 3.5355339, 3.5355339, 5, 0 }, 0, 0, 5, -1)]

@@ -1,7 +1,8 @@
 /*
  * Arrow of the component editor, from its first point to its head at the second. It is split as a
- * ShapeLine over the same points and settings would be, and the last piece, the one that ends
- * nearest the head, becomes an arrow, so the dashed arrow keeps its head.
+ * ShapeLine over the same points and settings would be, and the last dash becomes an arrow that
+ * runs on from its start to the head, so the dashed arrow keeps its head. When the pattern ends in
+ * a gap, the dot of that gap would lie on the arrow and is left out.
  */
 namespace BelreLio.Shapes
 {
@@ -29,13 +30,13 @@ namespace BelreLio.Shapes
         public override List<ShapeBase> Dash(double dash, double gap)
         {
             if (dashShapes.Count == 0)
-                AddWithHead(dashShapes, AsLine().Dash(dash, gap));
+                AddWithHead(dashShapes, AsLine().Dash(dash, gap), false);
             return dashShapes;
         }
         public override List<ShapeBase> DashDot(double dash, double gap, double dot)
         {
             if (dashDotShapes.Count == 0)
-                AddWithHead(dashDotShapes, AsLine().DashDot(dash, gap, dot));
+                AddWithHead(dashDotShapes, AsLine().DashDot(dash, gap, dot), true);
             return dashDotShapes;
         }
         private ShapeLine AsLine() => new ShapeLine(
@@ -55,10 +56,13 @@ namespace BelreLio.Shapes
             BusId = BusId,
             Locked = Locked
         };
-        private void AddWithHead(List<ShapeBase> cache, List<ShapeBase> pieces)
+        private void AddWithHead(List<ShapeBase> cache, List<ShapeBase> pieces, bool dotted)
         {
             cache.AddRange(pieces);
-            ShapeBase last = pieces[pieces.Count - 1];
+            // Only a leftover piece ends at the head; without one, a dash-dotted line ends in a dot.
+            if (dotted && cache.Count > 1 && cache[cache.Count - 1].Points[1].Distance(Points[1]) > PointD.Precision)
+                cache.RemoveAt(cache.Count - 1);
+            ShapeBase last = cache[cache.Count - 1];
             cache[cache.Count - 1] = new ShapeArrow(
                 last.DotSizeAsLineWidth,
                 AdjustDashSize,
@@ -66,7 +70,7 @@ namespace BelreLio.Shapes
                 Layer,
                 LayId,
                 LineWidth,
-                last.Points)
+                [last.Points[0], Points[1]])
             {
                 DefaultLineWidth = DefaultLineWidth,
                 Sheet = Sheet,
