@@ -322,7 +322,7 @@ namespace BelreLio
           break;
 
         case LineType.ltDotDashed:
-          TextBoxDotSize.Enabled = true;
+          TextBoxDotSize.Enabled = !CheckBoxDotSizeAsLineWidth.Checked;
           CheckBoxDotSizeAsLineWidth.Enabled = true;
           break;
       }

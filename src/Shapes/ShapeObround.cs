@@ -192,9 +192,8 @@ namespace BelreLio.Shapes
                 List<PointD> linePoints = [ new PointD() { }, new PointD() { } ];
                 linePoints[0] = new PointD(obrCenter.X - l, obrCenter.Y - 0.5 * obrHeight + l);
                 linePoints[1] = new PointD(obrCenter.X - l, obrCenter.Y + 0.5 * obrHeight - l);
-                // Here NextPoint is the edge's end, so a short left edge gets its single dash
-                // starting from linePoints[0] and going upward, unlike the other edges, whose
-                // NextPoint is their own start.
+                // NextPoint is the edge's own start, as for every other edge, so a short left
+                // edge gets its single dash from linePoints[1] back toward linePoints[0].
                 shapes.Add(new ShapeLine(
                     DotSizeAsLineWidth,
                     AdjustDashSize,
@@ -205,7 +204,7 @@ namespace BelreLio.Shapes
                     linePoints)
                 {
                     DefaultLineWidth = DefaultLineWidth,
-                    NextPoint = linePoints[1],
+                    NextPoint = linePoints[0],
                     Sheet = Sheet,
                     Color = Color,
                     NetId = NetId,
