@@ -134,7 +134,7 @@ namespace BelreLio.Shapes
         {
             Geometry();
             double l = radius * Math.Abs(sweep);
-            double minimumGapLength = dash + gap;
+            double periodLength = dash + gap;
             double dotSize = 0.0;
             // Dot sizing as in ShapeLine.DoDashDot, including the switch of this shape's own flag.
             if (dot.HasValue)
@@ -154,7 +154,7 @@ namespace BelreLio.Shapes
                     }
                 }
             }
-            if ((minimumGapLength - l) > PointD.Precision)
+            if ((periodLength - l) > PointD.Precision)
             {
                 // Longer than a dash but shorter than a period: one dash, from the end farther
                 // from NextPoint when it is set. No length, or no longer than a dash: a copy.
@@ -169,14 +169,14 @@ namespace BelreLio.Shapes
                     pieces.Add(Piece(Points));
                 return;
             }
-            int patternCount = (int)(l / minimumGapLength);
-            double remainder = l - minimumGapLength * patternCount;
+            int patternCount = (int)(l / periodLength);
+            double remainder = l - periodLength * patternCount;
             if (AdjustDashSize)
             {
                 dash = (l - (gap + 0.25 * dotSize) * patternCount) / (patternCount + 1);
-                minimumGapLength = dash + gap;
-                patternCount = (int)(l / minimumGapLength);
-                remainder = l - minimumGapLength * patternCount;
+                periodLength = dash + gap;
+                patternCount = (int)(l / periodLength);
+                remainder = l - periodLength * patternCount;
             }
             double startLength = 0.0;
             for (int i = 0; i < patternCount; i++)
@@ -190,7 +190,7 @@ namespace BelreLio.Shapes
                     else
                         pieces.Add(Dot(middle - 0.5 * dotSize, middle + 0.5 * dotSize));
                 }
-                startLength += minimumGapLength;
+                startLength += periodLength;
             }
             // Unlike a line's, an arc's leftover within Precision is left out: with its ends
             // rounded together it would read back as a full circle.

@@ -52,7 +52,7 @@ namespace BelreLio.Shapes
         private void DoDash(double dash, double gap)
         {
             // Length of one repeat: a dash followed by its gap.
-            double minimumGapLength = dash + gap;
+            double periodLength = dash + gap;
             PointD vector = (Points[1] - Points[0]);
             double l = vector.Length;
             double x;
@@ -64,7 +64,7 @@ namespace BelreLio.Shapes
             vector.Normalize();
             // Taken when the segment is shorter than one period by more than PointD.Precision; a
             // segment within Precision of a full period goes to the tiling branch instead.
-            if ((minimumGapLength - l) > PointD.Precision)
+            if ((periodLength - l) > PointD.Precision)
             {
                 // Zero-length segment: a copy of it is emitted as the only piece.
                 if (l <= PointD.Precision)
@@ -168,19 +168,18 @@ namespace BelreLio.Shapes
                 // Counts the whole periods that fit and the leftover. For example, l 10, dash 2
                 // and gap 1 give 3 periods and remainder 1, so the dashes are 0–2, 3–5 and 6–8,
                 // with a final piece from 9 to 10.
-                int patternCount = (int)(l / minimumGapLength);
-                double remainder = l - minimumGapLength * patternCount;
+                int patternCount = (int)(l / periodLength);
+                double remainder = l - periodLength * patternCount;
                 // Recomputes the dash so that n gaps and n + 1 dashes fill the length exactly and
                 // the line ends on a full dash. With l 10, gap 1 and n 3, dash becomes (10 − 3)/4
                 // = 1.75; the period 2.75 still fits 3 times, and the remainder 1.75 equals the
                 // new dash.
                 if (AdjustDashSize)
                 {
-                    double[] s = [ patternCount, patternCount + 1 ];
-                    dash = (l - gap * s[0]) / s[1];
-                    minimumGapLength = dash + gap;
-                    patternCount = (int)(l / minimumGapLength);
-                    remainder = l - minimumGapLength * patternCount;
+                    dash = (l - gap * patternCount) / (patternCount + 1);
+                    periodLength = dash + gap;
+                    patternCount = (int)(l / periodLength);
+                    remainder = l - periodLength * patternCount;
                 }
                 // In this branch dashes always start at Points[0]; NextPoint plays no part.
                 for (int i = 0; i < patternCount; i++)
@@ -253,7 +252,7 @@ namespace BelreLio.Shapes
         /// </summary>
         private void DoDashDot(double dash, double gap, double dot)
         {
-            double minimumGapLength = dash + gap;
+            double periodLength = dash + gap;
             PointD vector = (Points[1] - Points[0]);
             double l = vector.Length;
             double x;
@@ -284,7 +283,7 @@ namespace BelreLio.Shapes
             }
             // The short-segment cases match DoDash: a zero-length copy, one dash placed using
             // NextPoint, or the whole segment. No dot is drawn in any of them.
-            if ((minimumGapLength - l) > PointD.Precision)
+            if ((periodLength - l) > PointD.Precision)
             {
                 if (l <= PointD.Precision)
                 {
@@ -377,19 +376,18 @@ namespace BelreLio.Shapes
             {
                 int patternCount;
                 double remainder;
-                patternCount = (int)(l / minimumGapLength);
-                remainder = l - minimumGapLength * patternCount;
+                patternCount = (int)(l / periodLength);
+                remainder = l - periodLength * patternCount;
                 // Works as in DoDash, but each of the n gaps is charged an extra quarter dot,
                 // while the period used afterwards is still dash + gap. With l 10, dash 2, gap 1
                 // and dot 0.4: n is 3, dash becomes (10 − 3.3)/4 = 1.675, the period 2.675 fits 3
                 // times, and the remainder is 1.975.
                 if (AdjustDashSize)
                 {
-                    double[] s = [ patternCount, patternCount + 1 ];
-                    dash = (l - (gap + 0.25 * dot) * s[0]) / s[1];
-                    minimumGapLength = dash + gap;
-                    patternCount = (int)(l / minimumGapLength);
-                    remainder = l - minimumGapLength * patternCount;
+                    dash = (l - (gap + 0.25 * dot) * patternCount) / (patternCount + 1);
+                    periodLength = dash + gap;
+                    patternCount = (int)(l / periodLength);
+                    remainder = l - periodLength * patternCount;
                 }
                 // Each pass emits a dash, then a dot centred half a gap later, then steps the
                 // other half gap, so the next dash starts one period after this one.
