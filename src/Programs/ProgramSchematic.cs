@@ -79,10 +79,10 @@ namespace BelreLio.Programs
                continue;
             }
 
-            System.Xml.XmlNode? etAttr = shapeNode.Attributes.GetNamedItem("Enabled");
+            System.Xml.XmlNode? enabledAttr = shapeNode.Attributes.GetNamedItem("Enabled");
             // A shape counts as enabled unless it is explicitly marked "N", so a missing attribute
             // means enabled.
-            bool enabled = etAttr == null || etAttr.Value != "N";
+            bool enabled = enabledAttr == null || enabledAttr.Value != "N";
 
             System.Xml.XmlNode? selAttr = shapeNode.Attributes.GetNamedItem("Selected");
             // Selection, unlike Enabled, has to be explicit: only "Y" selects.
@@ -182,15 +182,15 @@ namespace BelreLio.Programs
             if (pointNode == null) continue;
             var xAttr = pointNode?.Attributes?.GetNamedItem("X");
             var yAttr = pointNode?.Attributes?.GetNamedItem("Y");
-            var sX = xAttr == null ? "" : xAttr?.Value ?? "";
-            var sY = yAttr == null ? "" : yAttr?.Value ?? "";
+            var sX = xAttr?.Value ?? "";
+            var sY = yAttr?.Value ?? "";
             // A point with a missing or unparsable X or Y is dropped, which can leave too few
             // points for the shape to be built.
-            if (BelreLio.Settings.ParseDouble(sX, out double p) && BelreLio.Settings.ParseDouble(sY, out double q))
+            if (BelreLio.Settings.ParseDouble(sX, out double xPoint) && BelreLio.Settings.ParseDouble(sY, out double yPoint))
             {
-               var X = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, p);
-               var Y = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, q);
-               points.Add(new Shapes.PointD(X, Y));
+               var xConvert = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, xPoint);
+               var yConvert = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, yPoint);
+               points.Add(new Shapes.PointD(xConvert, yConvert));
             }
          }
 
@@ -289,17 +289,17 @@ namespace BelreLio.Programs
 
          // New segments are written as selected, so they stay selected in place of the disabled
          // source shape.
-         System.Xml.XmlAttribute enabledAttr = _xmlDoc.CreateAttribute("Selected");
-         enabledAttr.Value = "Y";
-         shapeElem.Attributes.Append(enabledAttr);
+         System.Xml.XmlAttribute selectedAttr = _xmlDoc.CreateAttribute("Selected");
+         selectedAttr.Value = "Y";
+         shapeElem.Attributes.Append(selectedAttr);
 
          System.Xml.XmlAttribute lockedAttr = _xmlDoc.CreateAttribute("Locked");
          lockedAttr.Value = shape.Locked ? "Y" : "N";
          shapeElem.Attributes.Append(lockedAttr);
 
-         System.Xml.XmlAttribute sourceEnabledAttr = _xmlDoc.CreateAttribute("Enabled");
-         sourceEnabledAttr.Value = "Y"; // all these shapes are enabled
-         shapeElem.Attributes.Append(sourceEnabledAttr);
+         System.Xml.XmlAttribute enabledAttr = _xmlDoc.CreateAttribute("Enabled");
+         enabledAttr.Value = "Y"; // all these shapes are enabled
+         shapeElem.Attributes.Append(enabledAttr);
 
          if (shape.Points.Count > 0)
          {
@@ -353,21 +353,21 @@ namespace BelreLio.Programs
             _nextGroupNumber++;
             groupNumber = _nextGroupNumber;
 
-            System.Xml.XmlElement shapeElem = _xmlDoc.CreateElement("Group");
+            System.Xml.XmlElement groupElem = _xmlDoc.CreateElement("Group");
 
             System.Xml.XmlAttribute groupAttr = _xmlDoc.CreateAttribute("Id");
             groupAttr.Value = _nextGroupNumber.ToString();
-            shapeElem.Attributes.Append(groupAttr);
+            groupElem.Attributes.Append(groupAttr);
 
             System.Xml.XmlAttribute enabledAttr = _xmlDoc.CreateAttribute("Enabled");
             enabledAttr.Value = "Y";
-            shapeElem.Attributes.Append(enabledAttr);
+            groupElem.Attributes.Append(enabledAttr);
 
             System.Xml.XmlAttribute selectedAttr = _xmlDoc.CreateAttribute("Selected");
             selectedAttr.Value = "Y";
-            shapeElem.Attributes.Append(selectedAttr);
+            groupElem.Attributes.Append(selectedAttr);
 
-            _groupsNode?.AppendChild(shapeElem);
+            _groupsNode?.AppendChild(groupElem);
          }
 
          foreach (Shapes.ShapeBase shape in shapes)
