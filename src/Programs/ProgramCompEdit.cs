@@ -143,7 +143,7 @@ namespace BelreLio.Programs
         {
             ShapeBase? shape = null;
             // Passed to every shape as the layer id; this file format has no layers.
-            int shId = -1; // not used 
+            int layId = -1; // not used 
 
             XmlNode? type = shapeNode.Attributes?.GetNamedItem("Type");
             if (type == null)
@@ -198,9 +198,9 @@ namespace BelreLio.Programs
                 // shape be rejected below.
                 if (BelreLio.Settings.ParseDouble(x, out double xValue) && BelreLio.Settings.ParseDouble(y, out double yValue))
                 {
-                    double xDoubleUM = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, xValue);
-                    double yDoubleUM = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, yValue);
-                    pts.Add(new PointD(xDoubleUM, yDoubleUM));
+                    double xConvert = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, xValue);
+                    double yConvert = BelreLio.Settings.ConvertUnits(ProgramUnits, Units.uMM, yValue);
+                    pts.Add(new PointD(xConvert, yConvert));
                 }
             }
             
@@ -213,7 +213,7 @@ namespace BelreLio.Programs
                                               AdjustDashSize,
                                               false, 
                                               "",
-                                              shId, 
+                                              layId, 
                                               lw, 
                                               pts)
                         { 
@@ -229,7 +229,7 @@ namespace BelreLio.Programs
                                              AdjustDashSize,
                                              false,
                                              "",
-                                             shId, 
+                                             layId, 
                                              lw, 
                                              pts)
                         { 
@@ -245,7 +245,7 @@ namespace BelreLio.Programs
                                                AdjustDashSize,
                                                false,
                                                "", 
-                                               shId, 
+                                               layId, 
                                                lw, 
                                                pts)
                         { 
@@ -261,7 +261,7 @@ namespace BelreLio.Programs
                                                    AdjustDashSize,
                                                    false,
                                                    "", 
-                                                   shId, 
+                                                   layId, 
                                                    lw, 
                                                    pts)
                         { 
@@ -277,7 +277,7 @@ namespace BelreLio.Programs
                                                  AdjustDashSize,
                                                  false,
                                                  "", 
-                                                 shId, 
+                                                 layId, 
                                                  lw, 
                                                  pts)
                         { 
@@ -296,7 +296,7 @@ namespace BelreLio.Programs
                                                       AdjustDashSize,
                                                       false,
                                                       "", 
-                                                      shId,
+                                                      layId,
                                                       lw, 
                                                       pts)
                             { 

@@ -41,16 +41,16 @@ public class ProgramPattEdit : ProgramBase
     public override bool ReadXml(out string errorMessage)
     {
         // Get the pattern node
-        XmlNode? libraryNode = _xmlDocRoot?.SelectSingleNode("/Library/Patterns");
+        XmlNode? patternsNode = _xmlDocRoot?.SelectSingleNode("/Library/Patterns");
         // A library without a Patterns node cannot be processed, so reading stops before any state
         // is touched.
-        if (libraryNode == null)
+        if (patternsNode == null)
         {
             errorMessage = "No \"Patterns\" node.";
             return false;
         }
 
-        XmlNodeList? patternList = libraryNode?.SelectNodes("Pattern");
+        XmlNodeList? patternList = patternsNode?.SelectNodes("Pattern");
         // An empty Patterns node is treated like a missing one; nothing below can run without a
         // pattern node.
         if (patternList == null || patternList.Count == 0)
@@ -69,7 +69,7 @@ public class ProgramPattEdit : ProgramBase
 
         _patternNode = patternList.Item(0);
 
-        // Get the groups top node - it won't exost if there are no groups
+        // Get the groups top node - it won't exist if there are no groups
         _groupsNode = _patternNode?.SelectSingleNode("Groups");
         // The highest existing group Id is kept so that new groups never reuse an Id already in
         // the file. Ids that do not parse as integers are skipped.
@@ -448,11 +448,11 @@ public class ProgramPattEdit : ProgramBase
 
             XmlAttribute xAttribute = _xmlDoc.CreateAttribute("X");
             // Unlike point coordinates, the centre is not rounded to digits before it is written.
-            xAttribute.Value = (Settings.ConvertUnits(Units.uMM, ProgramUnits, center.X).ToString(cultureInfo));
+            xAttribute.Value = Settings.ConvertUnits(Units.uMM, ProgramUnits, center.X).ToString(cultureInfo);
             newGroup.Attributes.Append(xAttribute);
 
             XmlAttribute yAttribute = _xmlDoc.CreateAttribute("Y");
-            yAttribute.Value = (Settings.ConvertUnits(Units.uMM, ProgramUnits, center.Y).ToString(cultureInfo));
+            yAttribute.Value = Settings.ConvertUnits(Units.uMM, ProgramUnits, center.Y).ToString(cultureInfo);
             newGroup.Attributes.Append(yAttribute);
 
             // _groupsNode is created by the Save methods beforehand. If that failed, the group

@@ -47,7 +47,7 @@ public sealed class ProgramPcb : ProgramBase
             return false;
         }
 
-        // Get the groups top node - it won't exost if there are no groups
+        // Get the groups top node - it won't exist if there are no groups
 
         _groupsNode = _xmlDocRoot?.SelectSingleNode("/Source/Board/Groups");
         // The highest existing group Id is kept so new group Ids continue after it and never
