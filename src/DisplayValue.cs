@@ -1,7 +1,3 @@
-using System.Runtime;
-using System.Runtime.Versioning;
-
-
 namespace BelreLio
 {
     /// <summary>

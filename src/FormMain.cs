@@ -127,8 +127,7 @@ namespace BelreLio
       }
 
       // Matching is case-insensitive, and an unknown unit name falls back to mm.
-      var s = xmlAttribute.Value.ToLower();
-      _units = s switch
+      _units = xmlAttribute.Value.ToLower() switch
       {
         "inch" => Units.uINCH,
         "mil"  => Units.uMIL,
@@ -148,9 +147,9 @@ namespace BelreLio
 
       if (_currProgram == null)
       {
-        string s1 = Settings.CurrentProgram.ToString();
+        string programName = Settings.CurrentProgram.ToString();
         // Drops the two-letter enum prefix, so dtPcb would show as "Pcb".
-        MessageBox.Show($"{s1.Substring(2, s1.Length - 2)} app is unsupported.", Text);
+        MessageBox.Show($"{programName.Substring(2, programName.Length - 2)} app is unsupported.", Text);
         return false;
       }
 

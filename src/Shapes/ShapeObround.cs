@@ -36,11 +36,11 @@ namespace BelreLio.Shapes
             Filled = false;
             // Taking absolute differences gives the size regardless of corner order; e.g. corners
             // (0,0) and (10,4) give width 10, height 4 and centre (5,2).
-            PointD vWH = Points[1] - Points[0];
-            PointD vCC = Points[1] + Points[0];
-            obrWidth = Math.Abs(vWH.X);
-            obrHeight = Math.Abs(vWH.Y);
-            obrCenter = 0.5 * vCC;
+            PointD diagonal = Points[1] - Points[0];
+            PointD cornerSum = Points[1] + Points[0];
+            obrWidth = Math.Abs(diagonal.X);
+            obrHeight = Math.Abs(diagonal.Y);
+            obrCenter = 0.5 * cornerSum;
         }
         /// <summary>
         /// Builds fresh pieces on each call, and every piece copies this shape's width, dash

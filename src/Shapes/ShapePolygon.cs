@@ -43,8 +43,8 @@ namespace BelreLio.Shapes
                 // For a single vertex, this closing box, which spans that point with itself, is
                 // the only one merged.
                 int j = Points.Count - 1;
-                ShapeBoundingBox FsbbF = new ShapeBoundingBox(Points[0], Points[j]);
-                bb.Merge(FsbbF);
+                ShapeBoundingBox closingBox = new ShapeBoundingBox(Points[0], Points[j]);
+                bb.Merge(closingBox);
             }
             return bb;
         }
