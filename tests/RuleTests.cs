@@ -8,7 +8,7 @@ using Xunit;
 namespace DashLine.Tests
 {
   /// <summary>
-  /// The rules and error paths that the jobs rest on.
+  /// The rules and error paths that the plug-in's uses rest on.
   /// </summary>
   public class RuleTests
   {

@@ -7,16 +7,16 @@ using Xunit;
 namespace DashLine.Tests
 {
   /// <summary>
-  /// One test a job of shared/jobs.md, on the stubs/ drawings.
+  /// One test for each use of the plug-in, on the stubs/ drawings.
   /// </summary>
-  public class JobTests
+  public class UseTests
   {
     [Theory]
     [InlineData("pattern", "Line 2, Arc 1, Rectangle 1, Obround 3, Polyline 1")]
     [InlineData("component", "Line 1, Arc 1, Arrow 2, Rectangle 1, Obround 3, Polyline 1")]
     [InlineData("schematic", "Line 2, Arc 1, Rectangle 1, Obround 3, Polyline 1")]
     [InlineData("board", "Line 2, Arc 1, Rectangle 1, Obround 3, Polyline 1")]
-    public void Job1_ListsTheShapesOfEachProgram(string stub, string expected)
+    public void ListsTheShapesOfEachProgram(string stub, string expected)
     {
       ProgramBase program = Host.Open(Host.Copy(stub));
       var rows = new[] { program.LineShapes, program.ArcShapes, program.ArrowShapes, program.RectShapes, program.ObroundShapes, program.PolylineShapes }
@@ -26,7 +26,7 @@ namespace DashLine.Tests
     }
 
     [Fact]
-    public void Job2_DashesEveryShapeOfThePattern()
+    public void DashesEveryShapeOfThePattern()
     {
       string drawing = Host.Copy("pattern");
       XmlDocument doc = Host.Save(Host.Open(drawing), drawing);
@@ -46,7 +46,7 @@ namespace DashLine.Tests
     }
 
     [Fact]
-    public void Job3_DashedArrowsKeepTheirHeads()
+    public void DashedArrowsKeepTheirHeads()
     {
       string drawing = Host.Copy("component");
       XmlDocument doc = Host.Save(Host.Open(drawing), drawing);
@@ -59,7 +59,7 @@ namespace DashLine.Tests
     }
 
     [Fact]
-    public void Job4_DashesTheSchematicsSelectionOnly()
+    public void DashesTheSchematicsSelectionOnly()
     {
       string drawing = Host.Copy("schematic");
       XmlDocument doc = Host.Save(Host.Open(drawing), drawing);
@@ -75,7 +75,7 @@ namespace DashLine.Tests
     }
 
     [Fact]
-    public void Job5_DashesTheBoardsSelectionInItsLayers()
+    public void DashesTheBoardsSelectionInItsLayers()
     {
       string drawing = Host.Copy("board");
       XmlDocument doc = Host.Save(Host.Open(drawing), drawing);
@@ -94,7 +94,7 @@ namespace DashLine.Tests
     [InlineData(false, 0.4, "0,0 2,0|2.3,0 2.7,0|3,0 5,0")]
     [InlineData(false, 0.9, "0,0 2,0|2.281,0 2.719,0|3,0 5,0")]
     [InlineData(true, 0.4, "0,0 2,0|2.5,0 2.5,0|3,0 5,0")]
-    public void Job6_PutsADotInEveryGap(bool dotSizeAsLineWidth, double dot, string expected)
+    public void PutsADotInEveryGap(bool dotSizeAsLineWidth, double dot, string expected)
     {
       string drawing = Host.Copy("pattern");
       ProgramBase program = Host.Open(drawing);
@@ -108,7 +108,7 @@ namespace DashLine.Tests
     }
 
     [Fact]
-    public void Job7_AdjustsTheDashSoTheLineEndsOnAFullDash()
+    public void AdjustsTheDashSoTheLineEndsOnAFullDash()
     {
       string drawing = Host.Copy("pattern");
       ProgramBase program = Host.Open(drawing);
@@ -119,7 +119,7 @@ namespace DashLine.Tests
     }
 
     [Fact]
-    public void Job8_SizesAreTypedInTheChosenUnitAndUsedInMillimetres()
+    public void SizesAreTypedInTheChosenUnitAndUsedInMillimetres()
     {
       // The size boxes' text, after the KeyPress filter or as shown, in mil and inch.
       Assert.True(Settings.ParseDouble("78,74", out double mil));
@@ -131,7 +131,7 @@ namespace DashLine.Tests
     }
 
     [Fact]
-    public void Job9_CancelLeavesTheDrawingUnwritten()
+    public void CancelLeavesTheDrawingUnwritten()
     {
       string drawing = Host.Copy("board");
       byte[] before = File.ReadAllBytes(drawing);
